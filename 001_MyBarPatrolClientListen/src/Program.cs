@@ -1,0 +1,102 @@
+using System;
+using System.Net;
+using System.Threading;
+using System.IO;
+using Loger;
+
+namespace MyBarPatrolClientListen
+{
+    static class Program
+    {
+        const string HttpServerListenUrl = "http://localhost:15910/";
+
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            try
+            {
+                bool createdNew;//创建互斥量
+                // A named mutex lets only the first process listen; a later launch finds
+                // createdNew false and exits at once without binding the port.
+                Mutex mutex = new Mutex(false, "MyBarPatrolClientListen", out createdNew);
+                if (createdNew)
+                {
+                    // This call blocks for the life of the process, which keeps the mutex
+                    // referenced and held.
+                    HttpServerClientListen(HttpServerListenUrl);
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLog(ex);
+            }
+        }
+
+        #region HTTP服务
+
+        public static void HttpServerClientListen(string url)
+        {
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.AuthenticationSchemes = System.Net.AuthenticationSchemes.Anonymous;
+                listener.Prefixes.Add(url);
+                listener.Start();
+                Console.WriteLine("WebServer Start Successed.......");
+                while (true)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    context.Response.StatusCode = 200;
+                    // The wildcard origin lets a script on any web page read the reply, so a page
+                    // can detect that this client is running.
+                    context.Response.AppendHeader("Access-Control-Allow-Origin", "*");
+                    // The optional "name" query value is only echoed to the console and never
+                    // changes the reply.
+                    string path = context.Request.QueryString["name"];
+                    if (path != null)
+                    {
+                        Console.WriteLine(path);
+                    }
+                    using (StreamWriter writer = new StreamWriter(context.Response.OutputStream))
+                    {
+                        Console.WriteLine("hello");
+                        // The body is always this fixed success JSON, whatever the request asks.
+                        writer.WriteLine("{\"status\": 200,\"message\": null} ");
+                        writer.Close();
+                        context.Response.Close();
+                    }
+                }
+            }
+        }
+        #endregion HTTP服务
+
+        private static void WriteLog(Exception ex)
+        {
+            string url = "";
+            Loger.Log log = Loger.LogFactory.GetLogger("MyBarPatrolClientListen.Program");
+            Exception innEx = ex;
+            LogMessage logMsg = new LogMessage();
+            logMsg.OperationTime = DateTime.Now;
+            logMsg.Url = url;
+            logMsg.Class = "MyBarPatrolClientListen.Program";
+            logMsg.UserName = "";
+            // Only the innermost level one step down is logged; deeper inner exceptions are
+            // dropped.
+            if (innEx.InnerException == null)
+            {
+                logMsg.ExceptionInfo = innEx.Message;
+            }
+            else
+            {
+                logMsg.ExceptionInfo = innEx.InnerException.Message;
+            }
+            logMsg.ExceptionSource = innEx.Source;
+            logMsg.ExceptionRemark = innEx.StackTrace;
+            LogFormat logFormat = new LogFormat();
+            string logTxt = logFormat.ExceptionFormat(logMsg);
+            log.Error((object)logTxt);
+        }
+    }
+}
