@@ -59,6 +59,16 @@ namespace MyBarPatrolClientListen.Tests
                     AssertAnswer(Url + "?name=abc");
                     AssertAnswer(Url + "other");
                     Assert.Equal(new[] { "abc", "hello", "hello" }, new[] { program.StandardOutput.ReadLine(), program.StandardOutput.ReadLine(), program.StandardOutput.ReadLine() });
+                    // Clients that reset the connection before the reply is written must not end the listener.
+                    for (int i = 0; i < 30; i++)
+                    {
+                        using (TcpClient client = new TcpClient("localhost", 15910))
+                        {
+                            client.LingerState = new LingerOption(true, 0);
+                            client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("GET / HTTP/1.1\r\nHost: localhost\r\n\r\n"));
+                        }
+                    }
+                    AssertAnswer(Url);
                 }
                 finally
                 {

@@ -24,10 +24,11 @@ namespace MyBarPatrolClientListen
                 Mutex mutex = new Mutex(false, "MyBarPatrolClientListen", out createdNew);
                 if (createdNew)
                 {
-                    // This call blocks for the life of the process, which keeps the mutex
-                    // referenced and held.
+                    // This call blocks for the life of the process.
                     HttpServerClientListen(HttpServerListenUrl);
                 }
+                // Keeps the mutex referenced, so a collection cannot release it while listening.
+                GC.KeepAlive(mutex);
             }
             catch (Exception ex)
             {
@@ -59,13 +60,22 @@ namespace MyBarPatrolClientListen
                     {
                         Console.WriteLine(path);
                     }
-                    using (StreamWriter writer = new StreamWriter(context.Response.OutputStream))
+                    try
                     {
-                        Console.WriteLine("hello");
-                        // The body is always this fixed success JSON, whatever the request asks.
-                        writer.WriteLine("{\"status\": 200,\"message\": null} ");
-                        writer.Close();
-                        context.Response.Close();
+                        using (StreamWriter writer = new StreamWriter(context.Response.OutputStream))
+                        {
+                            Console.WriteLine("hello");
+                            // The body is always this fixed success JSON, whatever the request asks.
+                            writer.WriteLine("{\"status\": 200,\"message\": null} ");
+                            writer.Close();
+                            context.Response.Close();
+                        }
+                    }
+                    catch (HttpListenerException ex)
+                    {
+                        // The client went away before the reply was written: log it and keep listening.
+                        context.Response.Abort();
+                        WriteLog(ex);
                     }
                 }
             }
