@@ -55,10 +55,10 @@ namespace MyBarPatrolClientListen
                     context.Response.AppendHeader("Access-Control-Allow-Origin", "*");
                     // The optional "name" query value is only echoed to the console and never
                     // changes the reply.
-                    string path = context.Request.QueryString["name"];
-                    if (path != null)
+                    string name = context.Request.QueryString["name"];
+                    if (name != null)
                     {
-                        Console.WriteLine(path);
+                        Console.WriteLine(name);
                     }
                     try
                     {
@@ -84,29 +84,27 @@ namespace MyBarPatrolClientListen
 
         private static void WriteLog(Exception ex)
         {
-            string url = "";
             Loger.Log log = Loger.LogFactory.GetLogger("MyBarPatrolClientListen.Program");
-            Exception innEx = ex;
             LogMessage logMsg = new LogMessage();
             logMsg.OperationTime = DateTime.Now;
-            logMsg.Url = url;
+            logMsg.Url = "";
             logMsg.Class = "MyBarPatrolClientListen.Program";
             logMsg.UserName = "";
             // Only the innermost level one step down is logged; deeper inner exceptions are
             // dropped.
-            if (innEx.InnerException == null)
+            if (ex.InnerException == null)
             {
-                logMsg.ExceptionInfo = innEx.Message;
+                logMsg.ExceptionInfo = ex.Message;
             }
             else
             {
-                logMsg.ExceptionInfo = innEx.InnerException.Message;
+                logMsg.ExceptionInfo = ex.InnerException.Message;
             }
-            logMsg.ExceptionSource = innEx.Source;
-            logMsg.ExceptionRemark = innEx.StackTrace;
+            logMsg.ExceptionSource = ex.Source;
+            logMsg.ExceptionRemark = ex.StackTrace;
             LogFormat logFormat = new LogFormat();
             string logTxt = logFormat.ExceptionFormat(logMsg);
-            log.Error((object)logTxt);
+            log.Error(logTxt);
         }
     }
 }
